@@ -115,6 +115,8 @@ public class Satellite : MonoBehaviour {
     IEnumerator SwitchState()
     {
         yield return new WaitForSeconds(tetherTime);
+        // FireActive starts this each frame while locked; the first to end stops the rest.
+        StopCoroutine("SwitchState");
         if(lastPlayer != null && lastPlayer.lockedOn.Contains(gameObject))
         {
             lastPlayer.lockedOn.Remove(gameObject);

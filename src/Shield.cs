@@ -106,7 +106,7 @@ public class Shield : MonoBehaviour {
         while(active)
         {
             lineR.enabled = true;
-            lineR.renderer.material = lineR.renderer.materials[Random.Range(0, lineR.renderer.materials.Length-1)];
+            lineR.renderer.material = lineR.renderer.materials[Random.Range(0, lineR.renderer.materials.Length)];
             yield return new WaitForEndOfFrame();
         }
     }
