@@ -250,7 +250,7 @@ public class MonoBehaviour : Component
 public static class Host
 {
     public const float deltaTime = 0.02f;
-    public static int frame;
+    static int frame;
     public static List<GameObject> objects = new List<GameObject>();
     internal static List<Coroutine> coroutines = new List<Coroutine>();
 
