@@ -20,14 +20,9 @@ static class Program
         return obj;
     }
 
-    static int Main(string[] args)
+    static void Main(string[] args)
     {
-        float[] values = new float[3];
-        if (args.Length != 3 || args.Where((a, i) => !float.TryParse(a, out values[i])).Any())
-        {
-            Console.WriteLine("usage: example <stick x> <stick y> <seconds>");
-            return 1;
-        }
+        float[] values = args.Select(float.Parse).ToArray();
         Input.axes["RStickX"] = values[0];
         Input.axes["RStickY"] = values[1];
 
@@ -72,6 +67,5 @@ static class Program
                 Console.WriteLine($"  sat {SpawnManager.activeSats.IndexOf(s.gameObject)} at ({s.transform.position.x:0.0}, {s.transform.position.y:0.0}) {s.sState} -> "
                     + (s.curTarg == player ? "shield" : "sat " + SpawnManager.activeSats.IndexOf(s.curTarg)));
         }
-        return 0;
     }
 }

@@ -63,6 +63,8 @@ public class Satellite : MonoBehaviour {
 
             case SatState.Fire:
                 
+                // A pooled or own target is drawn anew.
+                if(!curTarg.activeSelf || curTarg == gameObject) Target();
                     FireActive();
                 
                 break;
@@ -73,6 +75,7 @@ public class Satellite : MonoBehaviour {
         if(satPos.position.x <= -10f)
         {
             gameObject.Recycle();
+            if(lastPlayer != null) lastPlayer.lockedOn.Remove(gameObject);
             SpawnManager.instance.numSats--;
         }
     }
@@ -82,14 +85,14 @@ public class Satellite : MonoBehaviour {
         //look for a satellite to target and fire at
         int randSat = Random.Range(0, SpawnManager.activeSats.Count);
         GameObject newTarg = SpawnManager.activeSats[randSat].gameObject;
-        if(newTarg != null)
+        if(newTarg != null && newTarg.activeSelf)
         {
             curTarg = newTarg;
             sState = SatState.Fire;
         }
         else
         {
-            // A null entry leads to another random draw.
+            // A null or pooled entry leads to another random draw.
             Target();
         }
        
@@ -104,6 +107,7 @@ public class Satellite : MonoBehaviour {
         if(!lastPlayer.lockedOn.Contains(gameObject))
         {
             lastPlayer.lockedOn.Add(gameObject);
+            StartCoroutine("SwitchState");
         }
         
     }
@@ -115,8 +119,6 @@ public class Satellite : MonoBehaviour {
     IEnumerator SwitchState()
     {
         yield return new WaitForSeconds(tetherTime);
-        // FireActive starts this each frame while locked; the first to end stops the rest.
-        StopCoroutine("SwitchState");
         if(lastPlayer != null && lastPlayer.lockedOn.Contains(gameObject))
         {
             lastPlayer.lockedOn.Remove(gameObject);
@@ -139,7 +141,6 @@ public class Satellite : MonoBehaviour {
             // Both tether ends use collider bounds centres, so the line runs centre to centre.
             lineR.SetPosition(0, cCollider.bounds.center);
             lineR.SetPosition(1, curTarg.GetComponent<CircleCollider2D>().bounds.center);
-            StartCoroutine("SwitchState");
         }
         else if (curTarg != null && curTarg.tag != "Player")
         {

@@ -60,8 +60,8 @@ public class SpawnManager : MonoBehaviour {
         // Satellites decrement numSats when recycled, so the cap counts only live ones.
         if(numSats < maxSats) 
         {
-            satPrefab.Spawn(GetSpawnLoc());
-            satPrefab.name = "SatPrefab " + numSats;
+            GameObject sat = satPrefab.Spawn(GetSpawnLoc());
+            sat.name = "SatPrefab " + numSats;
             numSats++;
         }
         
@@ -100,7 +100,7 @@ public class SpawnManager : MonoBehaviour {
 
     bool CheckSpawn(Transform loc)
     {
-        if(Physics.SphereCastAll(new Ray(), 5f) != null)
+        if(Physics.SphereCastAll(new Ray(), 5f).Length > 0)
         {
             return false;
         }

@@ -41,10 +41,10 @@ public class GameTests
         return manager;
     }
 
-    static int Live(string tag) { return Host.objects.Count(o => o.activeSelf && o.tag == tag && o.name.EndsWith("(Clone)")); }
+    static int Live(string tag) { return Host.objects.Count(o => o.activeSelf && o.tag == tag && o.GetComponent<CircleCollider2D>() != null); }
 
-    // The shield lies between a and b, a tethered to b and b to itself.
-    static Shield Tethered(Satellite a, Satellite b)
+    // The shield lies between a and b, a tethered to b.
+    static Shield Tethered(Satellite a, GameObject b)
     {
         Shield shield = Body("Player", 0, 0).AddComponent<Shield>();
         shield.gameObject.AddComponent<LineRenderer>().materials = new[] { null, new Material() };
@@ -52,7 +52,7 @@ public class GameTests
         shield.forwardTarg.position = new Vector3(3, 0, 0);
         shield.forwardTarg.parent = shield.transform;
         Step(1);
-        a.curTarg = b.curTarg = b.gameObject;
+        a.curTarg = b;
         return shield;
     }
 
@@ -73,12 +73,12 @@ public class GameTests
     public void SatelliteTethersToAnActiveSatelliteCentreToCentre()
     {
         Manager(5, -1);
-        Step(53);
+        Step(100);
         Assert.Equal(2, SpawnManager.activeSats.Count);
         foreach (Satellite sat in SpawnManager.activeSats.Select(s => s.GetComponent<Satellite>()))
         {
             Assert.Contains(sat.curTarg, SpawnManager.activeSats);
-            Assert.True(sat.sState == Satellite.SatState.Fire && sat.lineR.enabled);
+            Assert.True(sat.sState == Satellite.SatState.Fire && sat.lineR.enabled && sat.curTarg != sat.gameObject);
             Assert.Equal(new[] { sat.transform.position.x, sat.curTarg.transform.position.x }, sat.lineR.positions.Select(p => p.x));
         }
     }
@@ -86,7 +86,8 @@ public class GameTests
     [Fact]
     public void OnlyPlayerAcrossTetherTakesLockForTetherTime()
     {
-        Satellite a = Sat(0, 5), b = Sat(0, -5);
+        Satellite a = Sat(0, 5);
+        GameObject b = Body("Untagged", 0, -5);
         Shield shield = Tethered(a, b);
         shield.gameObject.tag = "Mothership";
         Step(2);
@@ -101,7 +102,7 @@ public class GameTests
         Assert.False(a.lineR.enabled || a.curTarg != null);
         // Locked again, it holds for a whole tetherTime once more.
         Step(1);
-        a.curTarg = b.gameObject;
+        a.curTarg = b;
         Step(45);
         Assert.Equal(new[] { a.gameObject }, shield.lockedOn);
     }
@@ -115,12 +116,21 @@ public class GameTests
         Assert.Equal(new[] { 0, 0 }, new[] { Live("Untagged"), manager.numSats });
         Step(49);
         Assert.Equal(new[] { 1, 1, count }, new[] { Live("Untagged"), manager.numSats, Host.objects.Count });
+        // Sent back while locked, it lets go; a tether to it is drawn again.
+        Satellite sat = manager.satPrefab.Spawn(new Vector2(0, 5)).GetComponent<Satellite>(), other = Sat(5, 5);
+        Shield shield = Tethered(sat, Body("Untagged", 0, -5));
+        other.curTarg = sat.gameObject;
+        Step(2);
+        sat.transform.position = new Vector3(-10, 5, 0);
+        Step(2);
+        Assert.Empty(shield.lockedOn);
+        Assert.NotSame(sat.gameObject, other.curTarg);
     }
 
     [Fact]
     public void ShieldTurnsWithRightStick()
     {
-        Shield shield = Tethered(Sat(0, 5), Sat(0, -5));
+        Shield shield = Tethered(Sat(0, 5), Body("Untagged", 0, -5));
         Input.axes["RStickY"] = 1;
         Step(1);
         Assert.Equal(-90, shield.transform.rotation.eulerAngles.z, 3);
@@ -134,7 +144,7 @@ public class GameTests
     public void BeamScalesWithLocksAndHitsWhatItMeets()
     {
         Satellite a = Sat(0, 5), b = Sat(0, -5);
-        Shield shield = Tethered(a, b);
+        Shield shield = Tethered(a, b.gameObject);
         b.curTarg = a.gameObject;
         Asteroids asteroid = Body("Asteroid", 2.5f, 0).AddComponent<Asteroids>();
         Rigidbody2D mothership = Body("Mothership", -2.5f, 0).AddComponent<Rigidbody2D>();

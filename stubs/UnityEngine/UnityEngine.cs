@@ -52,17 +52,15 @@ public static class Mathf
 public static class Random
 {
     static System.Random random = new System.Random();
-    public static int Range(int min, int max) => min < max ? random.Next(min, max) : min;
+    public static int Range(int min, int max) => random.Next(min, max);
 }
 
 public static class Input
 {
-    // The host sets the axes, as a device would.
     public static Dictionary<string, float> axes = new Dictionary<string, float>();
     public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float value) ? value : 0;
 }
 
-// There is no scene view to draw in.
 public static class Debug
 {
     public static void DrawLine(Vector3 start, Vector3 end) { }
@@ -83,7 +81,6 @@ public class Object
 
     public static T FindObjectOfType<T>() where T : Component => Host.Live<T>().FirstOrDefault();
 
-    // Copies a prefab with its components' fields.
     public static GameObject Instantiate(GameObject original)
     {
         GameObject copy = new GameObject(original.name + "(Clone)") { tag = original.tag };
@@ -187,7 +184,6 @@ public static class Physics2D
 {
     public static bool raycastsStartInColliders = true;
 
-    // The first active collider that the segment from start to end meets.
     public static RaycastHit2D Linecast(Vector2 start, Vector2 end)
     {
         RaycastHit2D hit = new RaycastHit2D();
@@ -211,7 +207,6 @@ public static class Physics2D
 
 public enum ForceMode2D { Impulse }
 
-// No gravity: the scene floats in space.
 public class Rigidbody2D : Component
 {
     public Vector2 velocity;
@@ -293,6 +288,5 @@ public static class Host
         coroutines.Clear();
         Input.axes.Clear();
         Physics2D.raycastsStartInColliders = true;
-        frame = 0;
     }
 }
