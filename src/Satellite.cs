@@ -33,7 +33,6 @@ public class Satellite : MonoBehaviour {
         // satellites can tether to one another.
         SpawnManager.activeSats.Add(gameObject);
         sState = SatState.Target;
-        sState = SatState.Target;
         satPos = gameObject.transform;
         playerRef = GameObject.FindWithTag("Player");
         
@@ -84,7 +83,7 @@ public class Satellite : MonoBehaviour {
     {
         //look for a satellite to target and fire at
         int randSat = Random.Range(0, SpawnManager.activeSats.Count);
-        GameObject newTarg = SpawnManager.activeSats[randSat].gameObject;
+        GameObject newTarg = SpawnManager.activeSats[randSat];
         if(newTarg != null && newTarg.activeSelf)
         {
             curTarg = newTarg;

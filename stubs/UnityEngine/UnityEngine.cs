@@ -108,7 +108,6 @@ public class GameObject : Object
         Host.objects.Add(this);
     }
 
-    public GameObject gameObject => this;
     public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
 
     public T AddComponent<T>() where T : Component, new()
