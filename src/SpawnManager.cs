@@ -89,12 +89,12 @@ public class SpawnManager : MonoBehaviour {
         // When the check fails, a second random location is used without being checked.
         if(CheckSpawn(spawnLocs[randLoc]))
         {
-            return new Vector2(spawnLocs[randLoc].transform.position.x, spawnLocs[randLoc].transform.position.y);
+            return new Vector2(spawnLocs[randLoc].position.x, spawnLocs[randLoc].position.y);
         }
         else
         {
             int secondLoc = Random.Range(0, spawnLocs.Length);
-            return new Vector2(spawnLocs[secondLoc].transform.position.x, spawnLocs[secondLoc].transform.position.y);
+            return new Vector2(spawnLocs[secondLoc].position.x, spawnLocs[secondLoc].position.y);
         }
     }
 
